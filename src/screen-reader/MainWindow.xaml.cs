@@ -1351,6 +1351,8 @@ namespace screen_reader
                 {
                     if (synthesizer.State == SynthesizerState.Ready)
                     {
+                        Settings.Default.VoiceName = info.Name;
+
                         synthesizer.SelectVoice(info.Name);
                     }
                     else if (synthesizer.State == SynthesizerState.Paused)
