@@ -49,7 +49,7 @@ namespace screen_reader.Licensing
                 {
                     licenseTextBlock.Text = "Volume licence";
                 }
-                else if (IsExpired)
+                else if (TrialTimeLeft() <= TimeSpan.Zero)
                 {
                     licenseTextBlock.Text = "The trial has expired. Enter a product key to go on using Screen Reader.";
                 }
