@@ -904,7 +904,7 @@ namespace screen_reader
 
                     ShowWindow(hWnd, SW_SHOW);
 
-                    Application.Current.Shutdown();
+                    Environment.Exit(0);
                 }
 
                 foreach (var arg in e.Args)
