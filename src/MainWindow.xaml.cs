@@ -142,7 +142,7 @@ namespace screen_reader
             {
                 Title = AppTitle;
 
-                Closed += MainWindow_Closed2;
+                Closed += MainWindow_ClosedTrayIcon;
 
                 notifyIcon = new System.Windows.Forms.NotifyIcon();
 
@@ -160,7 +160,7 @@ namespace screen_reader
 
                 var exitMenuItem = new System.Windows.Forms.MenuItem("Exit");
 
-                exitMenuItem.Click += ExitMenuItem_Click;
+                exitMenuItem.Click += TrayExitMenuItem_Click;
 
                 contextMenu.MenuItems.Add(showMenuItem);
 
@@ -175,7 +175,7 @@ namespace screen_reader
             catch (Exception) { }
         }
 
-        private void MainWindow_Closed2(object sender, EventArgs e)
+        private void MainWindow_ClosedTrayIcon(object sender, EventArgs e)
         {
             try
             {
@@ -202,7 +202,7 @@ namespace screen_reader
             catch (Exception) { }
         }
 
-        private void ExitMenuItem_Click(object sender, EventArgs e)
+        private void TrayExitMenuItem_Click(object sender, EventArgs e)
         {
             try
             {
@@ -374,7 +374,7 @@ namespace screen_reader
 
                 mainListBox.SelectionChanged += MainListBox_SelectionChanged;
 
-                Loaded += MainWindow_Loaded1;
+                Loaded += MainWindow_LoadedItemList;
 
                 Closed += MainWindow_Closed;
 
@@ -399,11 +399,11 @@ namespace screen_reader
             catch (Exception) { }
         }
 
-        private void MainWindow_Loaded1(object sender, RoutedEventArgs e)
+        private void MainWindow_LoadedItemList(object sender, RoutedEventArgs e)
         {
             try
             {
-                Dispatcher.InvokeAsync(LoadedAction1, DispatcherPriority.SystemIdle);
+                Dispatcher.InvokeAsync(LoadSavedText, DispatcherPriority.SystemIdle);
             }
             catch (Exception) { }
         }
@@ -455,7 +455,7 @@ namespace screen_reader
             catch (Exception) { }
         }
 
-        private void LoadedAction1()
+        private void LoadSavedText()
         {
             try
             {
@@ -782,7 +782,7 @@ namespace screen_reader
 
                     menuItem.Tag = rate;
 
-                    menuItem.Click += (sender1, e1) =>
+                    menuItem.Click += (sender, e) =>
                     {
                         var item = (int)menuItem.Tag;
 
@@ -850,7 +850,7 @@ namespace screen_reader
         {
             try
             {
-                Loaded += MainWindow_Loaded2;
+                Loaded += MainWindow_LoadedPopup;
 
                 LocationChanged += MainWindow_LocationChanged;
 
@@ -881,7 +881,7 @@ namespace screen_reader
             catch (Exception) { }
         }
 
-        private void MainWindow_Loaded2(object sender, RoutedEventArgs e)
+        private void MainWindow_LoadedPopup(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -1809,17 +1809,17 @@ namespace screen_reader
                     Settings.Default.LanguageName = "English";
                 }
 
-                var language2 = languages[0];
+                var savedLanguage = languages[0];
 
                 foreach (var item in languages)
                 {
                     if (item.LanguageName == Settings.Default.LanguageName)
                     {
-                        language2 = item;
+                        savedLanguage = item;
                     }
                 }
 
-                SetLanguage(language2);
+                SetLanguage(savedLanguage);
             }
             catch (Exception) { }
         }
@@ -1909,7 +1909,7 @@ namespace screen_reader
 
                 aboutMenuItem.Click += AboutMenuItem_Click;
 
-                exitMenuItem.Click += ExitMenuItem_Click1;
+                exitMenuItem.Click += ExitMenuItem_Click;
 
                 startAutomaticallyMenuItem.IsChecked = AutoStarter.IsAutoStart();
 
@@ -1979,7 +1979,7 @@ namespace screen_reader
             catch (Exception) { }
         }
 
-        private void ExitMenuItem_Click1(object sender, RoutedEventArgs e)
+        private void ExitMenuItem_Click(object sender, RoutedEventArgs e)
         {
             try
             {
