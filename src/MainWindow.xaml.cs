@@ -70,7 +70,7 @@ namespace screen_reader
 
                     webClient = new WebClient();
 
-                    webClient.DownloadStringCompleted += Client_DownloadStringCompleted;
+                    webClient.DownloadStringCompleted += WebClient_DownloadStringCompleted;
 
                     webClient.DownloadStringAsync(new Uri("http://updates.example/screen-reader/current"));
                 }
@@ -99,7 +99,7 @@ namespace screen_reader
             catch (Exception) { }
         }
 
-        private void Client_DownloadStringCompleted(object sender, DownloadStringCompletedEventArgs e)
+        private void WebClient_DownloadStringCompleted(object sender, DownloadStringCompletedEventArgs e)
         {
             try
             {
@@ -146,9 +146,9 @@ namespace screen_reader
 
                 notifyIcon = new System.Windows.Forms.NotifyIcon();
 
-                var iconStrem = Application.GetResourceStream(new Uri("pack://application:,,,/Images/App.ico")).Stream;
+                var iconStream = Application.GetResourceStream(new Uri("pack://application:,,,/Images/App.ico")).Stream;
 
-                notifyIcon.Icon = new System.Drawing.Icon(iconStrem);
+                notifyIcon.Icon = new System.Drawing.Icon(iconStream);
 
                 notifyIcon.DoubleClick += NotifyIcon_DoubleClick;
 
@@ -620,21 +620,21 @@ namespace screen_reader
 
                 text = Regex.Replace(text, " +", match => { return " "; }, RegexOptions.None);
 
-                var lineBreaks = text.Split(new[] { "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+                var lines = text.Split(new[] { "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries);
 
                 synthesizer.SpeakAsyncCancelAll();
 
                 synthesizer.Resume();
 
-                foreach (var lineBreak in lineBreaks)
+                foreach (var line in lines)
                 {
-                    if (lineBreak != null)
+                    if (line != null)
                     {
-                        var containsLetterOrDigit = lineBreak.Any(c => char.IsLetterOrDigit(c));
+                        var containsLetterOrDigit = line.Any(c => char.IsLetterOrDigit(c));
 
                         if (containsLetterOrDigit)
                         {
-                            var trimmed = lineBreak.Trim();
+                            var trimmed = line.Trim();
 
                             var item = new DataItem();
 
@@ -767,13 +767,13 @@ namespace screen_reader
 
                     var rateString = Math.Abs(rate).ToString();
 
-                    var prefixName = string.Empty;
+                    var sign = string.Empty;
 
                     if (rate != 0)
                     {
-                        prefixName = rate > 0 ? "+" : "-";
+                        sign = rate > 0 ? "+" : "-";
 
-                        menuItem.Header = $"{prefixName}{rateString}";
+                        menuItem.Header = $"{sign}{rateString}";
                     }
                     else
                     {
@@ -815,30 +815,30 @@ namespace screen_reader
 
                     var value = "";
 
-                    var prefixName = "";
+                    var speedName = "";
 
                     if (speed == 0)
                     {
                         value = "D";
 
-                        prefixName = "Normal";
+                        speedName = "Normal";
                     }
                     else if (speed > 0)
                     {
                         value = "+" + speed.ToString();
 
-                        prefixName = value;
+                        speedName = value;
                     }
                     else
                     {
                         value = speed.ToString();
 
-                        prefixName = value;
+                        speedName = value;
                     }
 
                     popupSpeakRateTextBlock.Text = value;
 
-                    StatusText($"Speed: {prefixName}");
+                    StatusText($"Speed: {speedName}");
 
                     doReload = true;
                 }
@@ -898,11 +898,11 @@ namespace screen_reader
 
                 if (hWnd != IntPtr.Zero)
                 {
-                    var SW_SHOW = 9;
+                    var SW_RESTORE = 9;
 
                     SetForegroundWindow(hWnd);
 
-                    ShowWindow(hWnd, SW_SHOW);
+                    ShowWindow(hWnd, SW_RESTORE);
 
                     Environment.Exit(0);
                 }
@@ -989,9 +989,9 @@ namespace screen_reader
                     {
                         const Int32 SWP_NOSIZE = 0x0001;
                         const Int32 SWP_NOMOVE = 0x0002;
-                        const Int32 HWND_BOTTOM = -2;
+                        const Int32 HWND_NOTOPMOST = -2;
 
-                        SetWindowPos(hwndSource.Handle, HWND_BOTTOM, 0, 0, 0, 0, SWP_NOSIZE | SWP_NOMOVE);
+                        SetWindowPos(hwndSource.Handle, HWND_NOTOPMOST, 0, 0, 0, 0, SWP_NOSIZE | SWP_NOMOVE);
                     }
                 }
             }
@@ -1198,9 +1198,9 @@ namespace screen_reader
                     }
                     else
                     {
-                        var characterCount = item.Text.Length - speakText.Length;
+                        var speakTextStart = item.Text.Length - speakText.Length;
 
-                        var currentProgress = characterCount + e.CharacterPosition;
+                        var currentProgress = speakTextStart + e.CharacterPosition;
 
                         speakProgress = currentProgress;
 
@@ -1288,7 +1288,7 @@ namespace screen_reader
         {
             try
             {
-                var nameCountryYear = new Dictionary<string, string>
+                var voiceLanguages = new Dictionary<string, string>
             {
                 { "Microsoft David Desktop", "English en-US" },
                 { "Microsoft Zira Desktop", "English en-US" },
@@ -1315,8 +1315,8 @@ namespace screen_reader
                 {
                     var item = new MenuItem();
 
-                    item.Header = nameCountryYear.Keys.Contains(voice.Name) ?
-                        $"{voice.Name} ({nameCountryYear[voice.Name]})" : voice.Name;
+                    item.Header = voiceLanguages.Keys.Contains(voice.Name) ?
+                        $"{voice.Name} ({voiceLanguages[voice.Name]})" : voice.Name;
 
                     item.Tag = voice;
 
@@ -1443,21 +1443,21 @@ namespace screen_reader
 
             CommandBindings.Add(nextTrack);
 
-            var increaseVolume = new CommandBinding(IncreaseSpeed);
+            var increaseSpeed = new CommandBinding(IncreaseSpeed);
 
-            increaseVolume.Executed += IncreaseSpeedCommandBinding_Executed;
+            increaseSpeed.Executed += IncreaseSpeedCommandBinding_Executed;
 
-            increaseVolume.CanExecute += IncreaseSpeedCommandBinding_CanExecute;
+            increaseSpeed.CanExecute += IncreaseSpeedCommandBinding_CanExecute;
 
-            CommandBindings.Add(increaseVolume);
+            CommandBindings.Add(increaseSpeed);
 
-            var decreaseVolume = new CommandBinding(DecreaseSpeed);
+            var decreaseSpeed = new CommandBinding(DecreaseSpeed);
 
-            decreaseVolume.Executed += DecreaseSpeedCommandBinding_Executed;
+            decreaseSpeed.Executed += DecreaseSpeedCommandBinding_Executed;
 
-            decreaseVolume.CanExecute += DecreaseSpeedCommandBinding_CanExecute;
+            decreaseSpeed.CanExecute += DecreaseSpeedCommandBinding_CanExecute;
 
-            CommandBindings.Add(decreaseVolume);
+            CommandBindings.Add(decreaseSpeed);
         }
 
         private void OpenCommandBinding_Executed(object sender, ExecutedRoutedEventArgs e)
@@ -1833,15 +1833,15 @@ namespace screen_reader
             catch (Exception) { }
         }
 
-        private void SetLanguage(LanguageBase languageName)
+        private void SetLanguage(LanguageBase language)
         {
             try
             {
-                SelectedLanguage = languageName;
+                SelectedLanguage = language;
 
                 foreach (MenuItem item in languagesMenuItem.Items)
                 {
-                    item.IsChecked = (item.Tag == languageName);
+                    item.IsChecked = (item.Tag == language);
                 }
 
                 Settings.Default.LanguageName = SelectedLanguage.LanguageName;
@@ -2052,9 +2052,9 @@ namespace screen_reader
             {
                 if (msg == 0x46) // 0x46 = WM_WINDOWPOSCHANGING
                 {
-                    var s = (WINDOWPOS)Marshal.PtrToStructure(lParam, typeof(WINDOWPOS));
+                    var windowPos = (WINDOWPOS)Marshal.PtrToStructure(lParam, typeof(WINDOWPOS));
 
-                    if ((s.flags & 0x0002) != 0) // 0x0002 = SWP_NOMOVE
+                    if ((windowPos.flags & 0x0002) != 0) // 0x0002 = SWP_NOMOVE
                     {
                         return IntPtr.Zero;
                     }
@@ -2066,29 +2066,29 @@ namespace screen_reader
                         return IntPtr.Zero;
                     }
 
-                    var proposedRect = new Rectangle(s.x, s.y, s.cx, s.cy);
+                    var proposedRect = new Rectangle(windowPos.x, windowPos.y, windowPos.cx, windowPos.cy);
 
                     var screenRect = Screen.GetBounds(proposedRect);
 
                     if (proposedRect.Left < screenRect.Left)
                     {
-                        s.x = screenRect.Left;
+                        windowPos.x = screenRect.Left;
                     }
                     else if (proposedRect.Right > screenRect.Right)
                     {
-                        s.x = screenRect.Right - proposedRect.Width;
+                        windowPos.x = screenRect.Right - proposedRect.Width;
                     }
 
                     if (proposedRect.Top < screenRect.Top)
                     {
-                        s.y = screenRect.Top;
+                        windowPos.y = screenRect.Top;
                     }
                     else if (proposedRect.Bottom > screenRect.Bottom)
                     {
-                        s.y = screenRect.Bottom - proposedRect.Height;
+                        windowPos.y = screenRect.Bottom - proposedRect.Height;
                     }
 
-                    Marshal.StructureToPtr(s, lParam, true);
+                    Marshal.StructureToPtr(windowPos, lParam, true);
 
                     handled = true;
                 }
