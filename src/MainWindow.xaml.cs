@@ -389,9 +389,7 @@ namespace screen_reader
             {
                 foreach (var item in e.RemovedItems)
                 {
-                    var dataItem = item as DataItem;
-
-                    HighlightText(dataItem, 0, 0);
+                    HighlightText(item as DataItem, 0, 0);
                 }
 
                 SetSelection((DataItem)mainListBox.SelectedItem);
@@ -575,21 +573,19 @@ namespace screen_reader
                 {
                     var text = item.Text;
 
-                    var location = start;
-
-                    var end = location + length;
+                    var end = start + length;
 
                     var span = new Span();
 
-                    span.Inlines.Add(text.Substring(0, location));
+                    span.Inlines.Add(text.Substring(0, start));
 
-                    var run = new Run(text.Substring(location, end - location));
+                    var run = new Run(text.Substring(start, length));
 
                     run.SetValue(Inline.TextDecorationsProperty, TextDecorations.Underline);
 
                     span.Inlines.Add(run);
 
-                    span.Inlines.Add(text.Substring(end, text.Count() - end));
+                    span.Inlines.Add(text.Substring(end, text.Length - end));
 
                     textBlock.Inlines.Clear();
 
@@ -634,11 +630,9 @@ namespace screen_reader
 
                         if (containsLetterOrDigit)
                         {
-                            var trimmed = line.Trim();
-
                             var item = new DataItem();
 
-                            item.Text = trimmed;
+                            item.Text = line.Trim();
 
                             DataItems.Add(item);
                         }
@@ -784,9 +778,7 @@ namespace screen_reader
 
                     menuItem.Click += (sender, e) =>
                     {
-                        var item = (int)menuItem.Tag;
-
-                        SetSpeed(item);
+                        SetSpeed((int)menuItem.Tag);
                     };
 
                     menuItem.IsChecked = (synthesizer.Rate == rate);
@@ -1170,9 +1162,7 @@ namespace screen_reader
         {
             try
             {
-                var state = e.State;
-
-                switch (state)
+                switch (e.State)
                 {
                     case SynthesizerState.Paused:
                         StatusText("Paused");
@@ -1200,13 +1190,11 @@ namespace screen_reader
                     {
                         var speakTextStart = item.Text.Length - speakText.Length;
 
-                        var currentProgress = speakTextStart + e.CharacterPosition;
-
-                        speakProgress = currentProgress;
+                        speakProgress = speakTextStart + e.CharacterPosition;
 
                         speakCharacterCount = e.CharacterCount;
 
-                        HighlightText(item, currentProgress, e.CharacterCount);
+                        HighlightText(item, speakProgress, e.CharacterCount);
                     }
                 }
 
@@ -1732,7 +1720,7 @@ namespace screen_reader
 
         public LanguageBase SelectedLanguage { get; private set; }
 
-        public new event PropertyChangedEventHandler PropertyChanged;
+        public event PropertyChangedEventHandler PropertyChanged;
 
         private string speakText = "";
 
